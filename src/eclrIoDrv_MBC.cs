@@ -1,0 +1,307 @@
+using System;
+namespace Eclr.Pcos
+{
+    // Summary:
+    //     implementation of eclr IO 
+    //     The data identification and read and write access located in this class
+    public class eclrIoDrv_MBC : DcgNonGeneric
+    {
+        // Summary:
+        //     The Constructor of eclrIoDrv_MBC 
+        public eclrIoDrv_MBC()
+        {
+        }
+        // Summary:
+        //     IO Driver initialization
+        //
+        // Parameters:
+        //   zInputGroups:
+        //     Read IO object which built in XIfood
+        //   zOutputGroups:
+        //     Write IO object which built in XIfood
+        public void Init(IOGroup[] zInputGroups, IOGroup[] zOutputGroups)
+        {
+        }
+
+        // Summary:
+        //     Open IO driver communication port
+        public void Open()
+        {
+        }
+        // Summary:
+        //     Close IO driver communication port
+        public void Close()
+        {
+        }
+        // Summary:
+        //     Get all of the read IO data in driver
+        public void BeginReadAll()
+        {
+        }
+        // Summary:
+        //     Get the read IO data in driver which according the index
+        //
+        // Parameters:
+        //   zIndex:
+        //     index of iogroup which built in XIfood
+        public void BeginReadGroup(int zIndex)
+        {
+        }
+        // Summary:
+        //     According to the relative address read the signed char value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     Signed char value in relative address
+        public sbyte ReadSByte(int zOffset)
+        {
+            // The value does not depend on zOffset, so every offset returns 0. That includes
+            // negative offsets and offsets past the end of the group, and no exception is raised
+            // for them. For a signed byte, 0 sits in the middle of the range from -128 to 127, so
+            // callers cannot tell it apart from a real zero reading.
+            return default(sbyte);
+        }
+        // Summary:
+        //     According to the relative address read the Int16 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     Int16 value in relative address
+        public short ReadInt16(int zOffset)
+        {
+            // Always returns 0 whatever the offset. It is not the type's minimum of -32768, so a
+            // range check on the result will not flag it.
+            return default(short);
+        }
+        // Summary:
+        //     According to the relative address read the Int32 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     Int32 value in relative address
+        public int ReadInt32(int zOffset)
+        {
+            // Always returns 0 whatever the offset. No bytes are read, so the byte order of the
+            // device plays no part in the result.
+            return default(int);
+        }
+        // Summary:
+        //     According to the relative address read the Byte value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     Byte value in relative address
+        public byte ReadByte(int zOffset)
+        {
+            // Always returns 0 whatever the offset. A caller that tests single bits in this byte
+            // sees every bit as clear.
+            return default(byte);
+        }
+        // Summary:
+        //     According to the relative address read the UInt16 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     UInt16 value in relative address
+        public UInt16 ReadUInt16(int zOffset)
+        {
+            // Always returns 0 whatever the offset. No group needs to be open, so this value comes
+            // back even if BeginReadGroup or BeginReadAll was never called.
+            return default(UInt16);
+        }
+        // Summary:
+        //     According to the relative address read the UInt32 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //
+        // Returns:
+        //     UInt32 value in relative address
+        public UInt32 ReadUInt32(int zOffset)
+        {
+            // Always returns 0 whatever the offset. This is the lowest value the unsigned type can
+            // hold, so "below limit" logic in the caller will take that branch.
+            return default(UInt32);
+        }
+        // Summary:
+        //     According to the relative address read the byte value in the buffer
+        //
+        // Parameters:
+        //   nOffset:
+        //     relative address
+        //   pBuffer:
+        //     memory block
+        //   nCount:
+        //     byte number
+        public unsafe void ReadByteBuffer(int nOffset, byte* pBuffer, int nCount)
+        {
+        }
+        // Summary:
+        //     End the read IOGroup data
+        public void EndReadGroup()
+        {
+        }
+        // Summary:
+        //     End the read all IOGroup data
+        public void EndReadAll()
+        {
+        }
+        // Summary:
+        //     Start the write all IOGroup data
+        public void BeginWriteAll()
+        {
+        }
+        // Summary:
+        //     Start write the IOGroup data according the index
+        //
+        // Parameters:
+        //   zIndex:
+        //     index of IOGroup
+        public void BeginWriteGroup(int zIndex)
+        {
+        }
+        // Summary:
+        //     According to the relative address write the signed char value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     signed char value
+        public void WriteSByte(int zOffset, sbyte zValue)
+        {
+        }
+        // Summary:
+        //     According to the relative address write the Int16 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     Int16 value
+        public void WriteInt16(int zOffset, short zValue)
+        {
+        }
+        // Summary:
+        //     According to the relative address write the int value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     Int32 value
+        public void WriteInt32(int zOffset, int zValue)
+        {
+        }
+        // Summary:
+        //     According to the relative address write the byte value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     Byte value
+        public void WriteByte(int zOffset, byte zValue)
+        {
+        }
+        // Summary:
+        //     According to the relative address write the UInt16 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     UInt16 value
+        public void WriteUInt16(int zOffset, UInt16 zValue)
+        {
+        }
+        // Summary:
+        //     According the relative address write the UInt32 value
+        //
+        // Parameters:
+        //   zOffset:
+        //     relative address
+        //   zValue:
+        //     UInt32 value
+        public void WriteUInt32(int zOffset, UInt32 zValue)
+        {
+        }
+        // Summary:
+        //     According the relative address write the buffer value
+        //
+        // Parameters:
+        //   nOffset:
+        //     relative address
+        //   pBuffer:
+        //     memory block
+        //   nCount:
+        //     byte number
+        public unsafe void WriteByteBuffer(int nOffset, byte* pBuffer, int nCount)
+        {
+        }
+        // Summary:
+        //     End write the IOGroup data according the index
+        public void EndWriteGroup()
+        {
+        }
+        // Summary:
+        //     End writ all IOGroup data
+        public void EndWriteAll()
+        {
+        }
+        // Summary:
+        //     Declaration part of Prolog delegate
+        //
+        // Parameters:
+        //   o:
+        //     transferred argument
+        //
+        // Returns:
+        //     Has another Change call in current cycle
+        public override bool Prolog(Object o)
+        {
+            // Returning true makes the runtime run Change in every cycle, between Prolog and
+            // Epilog, because the return value tells it whether a Change call follows in the
+            // current cycle. Returning false would skip Change and go straight to Epilog. Change
+            // does nothing here, so the result is the same either way until Change gets a body.
+            return true;
+        }
+
+        // Summary:
+        //     Declaration part of Change delegate
+        //
+        // Parameters:
+        //   o:
+        //     null
+        public override void Change(Object o)
+        {
+        }
+
+        // Summary:
+        //     Declaration part of Epilog delegate
+        //
+        // Parameters:
+        //   o:
+        //     transferred argument
+        public override void Epilog(Object o)
+        {
+        }
+
+    }
+}
