@@ -1,4 +1,6 @@
 using System;
+using System.Buffers.Binary;
+using System.IO;
 namespace Eclr.Pcos
 {
     // Summary:
@@ -6,6 +8,14 @@ namespace Eclr.Pcos
     //     The data identification and read and write access located in this class
     public class eclrIoDrv_MBC : DcgNonGeneric
     {
+        // Summary:
+        //     IO groups from Init, each group's data, the current group's data and the port
+        private IOGroup[] m_InputGroups;
+        private IOGroup[] m_OutputGroups;
+        private byte[][] m_InputData;
+        private byte[][] m_OutputData;
+        private byte[] m_CurrentData;
+        private FileStream m_Port;
         // Summary:
         //     The Constructor of eclrIoDrv_MBC 
         public eclrIoDrv_MBC()
@@ -21,22 +31,45 @@ namespace Eclr.Pcos
         //     Write IO object which built in XIfood
         public void Init(IOGroup[] zInputGroups, IOGroup[] zOutputGroups)
         {
+            m_InputGroups = zInputGroups;
+            m_OutputGroups = zOutputGroups;
+            m_InputData = MakeData(zInputGroups);
+            m_OutputData = MakeData(zOutputGroups);
+        }
+
+        // Summary:
+        //     Make for each IOGroup a byte array as long as the group
+        private static byte[][] MakeData(IOGroup[] zGroups)
+        {
+            byte[][] data = new byte[zGroups.Length][];
+            for (int i = 0; i < zGroups.Length; i++)
+            {
+                data[i] = new byte[zGroups[i].size];
+            }
+            return data;
         }
 
         // Summary:
         //     Open IO driver communication port
         public void Open()
         {
+            m_Port = new FileStream(Environment.GetEnvironmentVariable("MBC_PORT"), FileMode.Open, FileAccess.ReadWrite);
         }
         // Summary:
         //     Close IO driver communication port
         public void Close()
         {
+            m_Port.Close();
         }
         // Summary:
         //     Get all of the read IO data in driver
         public void BeginReadAll()
         {
+            for (int i = 0; i < m_InputGroups.Length; i++)
+            {
+                m_Port.Position = m_InputGroups[i].addr;
+                m_Port.ReadExactly(m_InputData[i]);
+            }
         }
         // Summary:
         //     Get the read IO data in driver which according the index
@@ -46,6 +79,7 @@ namespace Eclr.Pcos
         //     index of iogroup which built in XIfood
         public void BeginReadGroup(int zIndex)
         {
+            m_CurrentData = m_InputData[zIndex];
         }
         // Summary:
         //     According to the relative address read the signed char value
@@ -58,11 +92,7 @@ namespace Eclr.Pcos
         //     Signed char value in relative address
         public sbyte ReadSByte(int zOffset)
         {
-            // The value does not depend on zOffset, so every offset returns 0. That includes
-            // negative offsets and offsets past the end of the group, and no exception is raised
-            // for them. For a signed byte, 0 sits in the middle of the range from -128 to 127, so
-            // callers cannot tell it apart from a real zero reading.
-            return default(sbyte);
+            return (sbyte)m_CurrentData[zOffset];
         }
         // Summary:
         //     According to the relative address read the Int16 value
@@ -75,9 +105,7 @@ namespace Eclr.Pcos
         //     Int16 value in relative address
         public short ReadInt16(int zOffset)
         {
-            // Always returns 0 whatever the offset. It is not the type's minimum of -32768, so a
-            // range check on the result will not flag it.
-            return default(short);
+            return BinaryPrimitives.ReadInt16LittleEndian(m_CurrentData.AsSpan(zOffset));
         }
         // Summary:
         //     According to the relative address read the Int32 value
@@ -90,9 +118,7 @@ namespace Eclr.Pcos
         //     Int32 value in relative address
         public int ReadInt32(int zOffset)
         {
-            // Always returns 0 whatever the offset. No bytes are read, so the byte order of the
-            // device plays no part in the result.
-            return default(int);
+            return BinaryPrimitives.ReadInt32LittleEndian(m_CurrentData.AsSpan(zOffset));
         }
         // Summary:
         //     According to the relative address read the Byte value
@@ -105,9 +131,7 @@ namespace Eclr.Pcos
         //     Byte value in relative address
         public byte ReadByte(int zOffset)
         {
-            // Always returns 0 whatever the offset. A caller that tests single bits in this byte
-            // sees every bit as clear.
-            return default(byte);
+            return m_CurrentData[zOffset];
         }
         // Summary:
         //     According to the relative address read the UInt16 value
@@ -120,9 +144,7 @@ namespace Eclr.Pcos
         //     UInt16 value in relative address
         public UInt16 ReadUInt16(int zOffset)
         {
-            // Always returns 0 whatever the offset. No group needs to be open, so this value comes
-            // back even if BeginReadGroup or BeginReadAll was never called.
-            return default(UInt16);
+            return BinaryPrimitives.ReadUInt16LittleEndian(m_CurrentData.AsSpan(zOffset));
         }
         // Summary:
         //     According to the relative address read the UInt32 value
@@ -135,9 +157,7 @@ namespace Eclr.Pcos
         //     UInt32 value in relative address
         public UInt32 ReadUInt32(int zOffset)
         {
-            // Always returns 0 whatever the offset. This is the lowest value the unsigned type can
-            // hold, so "below limit" logic in the caller will take that branch.
-            return default(UInt32);
+            return BinaryPrimitives.ReadUInt32LittleEndian(m_CurrentData.AsSpan(zOffset));
         }
         // Summary:
         //     According to the relative address read the byte value in the buffer
@@ -151,11 +171,13 @@ namespace Eclr.Pcos
         //     byte number
         public unsafe void ReadByteBuffer(int nOffset, byte* pBuffer, int nCount)
         {
+            m_CurrentData.AsSpan(nOffset, nCount).CopyTo(new Span<byte>(pBuffer, nCount));
         }
         // Summary:
         //     End the read IOGroup data
         public void EndReadGroup()
         {
+            m_CurrentData = null;
         }
         // Summary:
         //     End the read all IOGroup data
