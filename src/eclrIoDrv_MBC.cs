@@ -197,6 +197,7 @@ namespace Eclr.Pcos
         //     index of IOGroup
         public void BeginWriteGroup(int zIndex)
         {
+            m_CurrentData = m_OutputData[zIndex];
         }
         // Summary:
         //     According to the relative address write the signed char value
@@ -208,6 +209,7 @@ namespace Eclr.Pcos
         //     signed char value
         public void WriteSByte(int zOffset, sbyte zValue)
         {
+            m_CurrentData[zOffset] = (byte)zValue;
         }
         // Summary:
         //     According to the relative address write the Int16 value
@@ -219,6 +221,7 @@ namespace Eclr.Pcos
         //     Int16 value
         public void WriteInt16(int zOffset, short zValue)
         {
+            BinaryPrimitives.WriteInt16LittleEndian(m_CurrentData.AsSpan(zOffset), zValue);
         }
         // Summary:
         //     According to the relative address write the int value
@@ -230,6 +233,7 @@ namespace Eclr.Pcos
         //     Int32 value
         public void WriteInt32(int zOffset, int zValue)
         {
+            BinaryPrimitives.WriteInt32LittleEndian(m_CurrentData.AsSpan(zOffset), zValue);
         }
         // Summary:
         //     According to the relative address write the byte value
@@ -241,6 +245,7 @@ namespace Eclr.Pcos
         //     Byte value
         public void WriteByte(int zOffset, byte zValue)
         {
+            m_CurrentData[zOffset] = zValue;
         }
         // Summary:
         //     According to the relative address write the UInt16 value
@@ -252,6 +257,7 @@ namespace Eclr.Pcos
         //     UInt16 value
         public void WriteUInt16(int zOffset, UInt16 zValue)
         {
+            BinaryPrimitives.WriteUInt16LittleEndian(m_CurrentData.AsSpan(zOffset), zValue);
         }
         // Summary:
         //     According the relative address write the UInt32 value
@@ -263,6 +269,7 @@ namespace Eclr.Pcos
         //     UInt32 value
         public void WriteUInt32(int zOffset, UInt32 zValue)
         {
+            BinaryPrimitives.WriteUInt32LittleEndian(m_CurrentData.AsSpan(zOffset), zValue);
         }
         // Summary:
         //     According the relative address write the buffer value
@@ -276,16 +283,24 @@ namespace Eclr.Pcos
         //     byte number
         public unsafe void WriteByteBuffer(int nOffset, byte* pBuffer, int nCount)
         {
+            new Span<byte>(pBuffer, nCount).CopyTo(m_CurrentData.AsSpan(nOffset, nCount));
         }
         // Summary:
         //     End write the IOGroup data according the index
         public void EndWriteGroup()
         {
+            m_CurrentData = null;
         }
         // Summary:
         //     End writ all IOGroup data
         public void EndWriteAll()
         {
+            for (int i = 0; i < m_OutputGroups.Length; i++)
+            {
+                m_Port.Position = m_OutputGroups[i].addr;
+                m_Port.Write(m_OutputData[i]);
+            }
+            m_Port.Flush();
         }
         // Summary:
         //     Declaration part of Prolog delegate

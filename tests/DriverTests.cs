@@ -63,4 +63,28 @@ public class DriverTests : IDisposable
         Environment.SetEnvironmentVariable("MBC_PORT", m_Path + ".none");
         Assert.Throws<FileNotFoundException>(() => new eclrIoDrv_MBC().Open());
     }
+
+    [Fact]
+    public unsafe void WriteJob_StoresLittleEndianValuesAtTheGroupsAddress()
+    {
+        m_Driver.BeginWriteAll();
+        m_Driver.BeginWriteGroup(0);
+        m_Driver.WriteSByte(0, -2);
+        m_Driver.WriteByte(1, 0xA1);
+        m_Driver.WriteInt16(2, -3);
+        m_Driver.WriteUInt16(4, 0xA5A4);
+        byte[] buffer = { 0xA6, 0xA7 };
+        fixed (byte* pBuffer = buffer)
+        {
+            m_Driver.WriteByteBuffer(6, pBuffer, 2);
+        }
+        m_Driver.WriteInt32(8, -4);
+        m_Driver.WriteUInt32(12, 0xAFAEADAC);
+        m_Driver.EndWriteGroup();
+        m_Driver.EndWriteAll();
+        byte[] device = File.ReadAllBytes(m_Path);
+        Assert.Equal(
+            new byte[] { 0xFE, 0xA1, 0xFD, 0xFF, 0xA4, 0xA5, 0xA6, 0xA7, 0xFC, 0xFF, 0xFF, 0xFF, 0xAC, 0xAD, 0xAE, 0xAF },
+            device[32..]);
+    }
 }
