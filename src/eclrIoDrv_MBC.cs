@@ -315,8 +315,7 @@ namespace Eclr.Pcos
         {
             // Returning true makes the runtime run Change in every cycle, between Prolog and
             // Epilog, because the return value tells it whether a Change call follows in the
-            // current cycle. Returning false would skip Change and go straight to Epilog. Change
-            // does nothing here, so the result is the same either way until Change gets a body.
+            // current cycle. Returning false would skip Change and go straight to Epilog.
             return true;
         }
 
@@ -328,6 +327,8 @@ namespace Eclr.Pcos
         //     null
         public override void Change(Object o)
         {
+            EndWriteAll();
+            BeginReadAll();
         }
 
         // Summary:

@@ -87,4 +87,24 @@ public class DriverTests : IDisposable
             new byte[] { 0xFE, 0xA1, 0xFD, 0xFF, 0xA4, 0xA5, 0xA6, 0xA7, 0xFC, 0xFF, 0xFF, 0xFF, 0xAC, 0xAD, 0xAE, 0xAF },
             device[32..]);
     }
+
+    [Fact]
+    public void Cycle_ChangeWritesOutputsAndReadsInputs()
+    {
+        m_Driver.BeginWriteGroup(0);
+        m_Driver.WriteUInt16(0, 0x1234);
+        m_Driver.EndWriteGroup();
+        using (FileStream device = new FileStream(m_Path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+        {
+            device.Position = 17;
+            device.WriteByte(0x55);
+        }
+        Assert.True(m_Driver.Prolog(null));
+        m_Driver.Change(null);
+        m_Driver.Epilog(null);
+        byte[] bytes = File.ReadAllBytes(m_Path);
+        Assert.Equal(new byte[] { 0x34, 0x12 }, bytes[32..34]);
+        m_Driver.BeginReadGroup(1);
+        Assert.Equal(0x55, m_Driver.ReadByte(1));
+    }
 }
